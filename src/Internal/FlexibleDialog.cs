@@ -90,7 +90,6 @@ private Hashtable m_ControlToCondMap = new Hashtable();
     // 
     // m_OKBtn
     // 
-    this.m_OKBtn.DialogResult = System.Windows.Forms.DialogResult.OK;
     this.m_OKBtn.Location = new System.Drawing.Point(128, 232);
     this.m_OKBtn.Name = "m_OKBtn";
     this.m_OKBtn.TabIndex = 1;
@@ -479,8 +478,7 @@ private Hashtable m_ControlToCondMap = new Hashtable();
 			}
 			else
 			{
-				// The OK button has DialogResult.OK, which would close the modal form after Click.
-				// Resetting to None keeps it open for further edits.
+				// None keeps the modal form open for further edits.
 				DialogResult = System.Windows.Forms.DialogResult.None;
 			}
 		}

@@ -113,7 +113,7 @@ public class DialogTests : IFlexItemCallback, ISubmitCallback
             + "<textbox taborder=\"2\" readonly=\"true\"><text>Bob</text><left>80</left><top>6</top><width>100</width><height>20</height></textbox>"
             + "<combobox taborder=\"1\"><text>b</text><choices><item>a</item><item>b</item></choices></combobox>"
             + "<checkbox taborder=\"3\"><text>Go</text><checked>true</checked><alignment>left</alignment></checkbox>"
-            + "<filebrowse taborder=\"5\"><text>/tmp/f</text><width>200</width><height>22</height></filebrowse>"
+            + "<filebrowse taborder=\"0\"><text>/tmp/f</text><width>200</width><height>22</height></filebrowse>"
             + "</widgets></dialog>"));
         Form form = (Form)dialog;
         Assert.Equal("Order", form.Text);
@@ -133,7 +133,7 @@ public class DialogTests : IFlexItemCallback, ISubmitCallback
         System.Windows.Forms.ComboBox comboBox = Widget<System.Windows.Forms.ComboBox>(form, 0);
         Assert.Equal("b", comboBox.SelectedItem);
         Assert.Equal(2, comboBox.Items.Count);
-        Assert.Same(comboBox, form.ActiveControl);
+        Assert.Equal(4, comboBox.TabIndex);
 
         System.Windows.Forms.CheckBox checkBox = Widget<System.Windows.Forms.CheckBox>(form, 0);
         Assert.True(checkBox.Checked);
@@ -142,6 +142,8 @@ public class DialogTests : IFlexItemCallback, ISubmitCallback
         FileBrowseControl fileBrowse = Widget<FileBrowseControl>(form, 0);
         Assert.Equal("/tmp/f", fileBrowse.Text);
         Assert.Equal(new Size(200, 22), fileBrowse.Size);
+        Assert.Equal(3, fileBrowse.TabIndex);
+        Assert.Same(fileBrowse, form.ActiveControl);
     }
 
     [Fact]
@@ -175,7 +177,9 @@ public class DialogTests : IFlexItemCallback, ISubmitCallback
         Form form = Decorate("<checkbox tag=\"on\"></checkbox>"
             + "<combobox tag=\"mode\"><text>a</text><choices><item>a</item><item>b</item><item>c</item></choices></combobox>"
             + "<textbox tag=\"t1\"><enablecondition tag=\"on\"><value>true</value></enablecondition></textbox>"
-            + "<textbox tag=\"t2\"><enablecondition tag=\"mode\"><value>b</value><value>c</value></enablecondition></textbox>", null);
+            + "<textbox tag=\"t2\"><enablecondition tag=\"mode\"><value>b</value><value>c</value></enablecondition></textbox>"
+            + "<filebrowse tag=\"file\"><text>/tmp/x</text></filebrowse>"
+            + "<textbox tag=\"t3\"><enablecondition tag=\"file\"><value>/tmp/x</value></enablecondition></textbox>", null);
         System.Windows.Forms.TextBox byCheck = Widget<System.Windows.Forms.TextBox>(form, 0);
         System.Windows.Forms.TextBox byCombo = Widget<System.Windows.Forms.TextBox>(form, 1);
         Assert.False(byCheck.Enabled);
@@ -188,6 +192,11 @@ public class DialogTests : IFlexItemCallback, ISubmitCallback
 
         Widget<System.Windows.Forms.ComboBox>(form, 0).SelectedItem = "a";
         Assert.False(byCombo.Enabled);
+
+        System.Windows.Forms.TextBox byPath = Widget<System.Windows.Forms.TextBox>(form, 2);
+        Assert.True(byPath.Enabled);
+        Widget<FileBrowseControl>(form, 0).Text = "/tmp/y";
+        Assert.False(byPath.Enabled);
     }
 
     [Fact]

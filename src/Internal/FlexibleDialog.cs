@@ -323,6 +323,7 @@ private Hashtable m_ControlToCondMap = new Hashtable();
 				FileBrowseControl fileBrowse = new FileBrowseControl(fileBrowses[i].Text,fileBrowses[i].Filter,fileBrowses[i].FilterIndex);
 				fileBrowse.Location = fileBrowses[i].Location;
 				fileBrowse.Size = fileBrowses[i].Size;
+				fileBrowse.TabIndex = fileBrowses[i].TabOrder + INITIAL_TAB_INDEX;
 				if (m_CallbackListener != null && fileBrowses[i].Callback)
 				{
 					fileBrowse.Text= m_CallbackListener.GetStringItem(fileBrowses[i].Tag);
@@ -515,13 +516,13 @@ private Hashtable m_ControlToCondMap = new Hashtable();
 						string val = "";
 						if (control is System.Windows.Forms.CheckBox)
 						{
-							// Check boxes are compared as lowercase "true"/"false". Every other
-							// control is compared by its Text.
+							// Check boxes are compared as lowercase "true"/"false", file-browse boxes
+							// by their path. Every other control is compared by its Text.
 							val = ((System.Windows.Forms.CheckBox)control).Checked ? "true" : "false";
 						}
 						else
 						{
-							val = control.Text;
+							val = control is FileBrowseControl ? ((FileBrowseControl)control).Text : control.Text;
 						}
 
 						// check to see if our dependent UI element contained

@@ -619,7 +619,7 @@ namespace UIBuilder.Internal
                     {}
 
                    // Get the alignment node
-                    ContentAlignment textAlign = ContentAlignment.MiddleRight;
+                    ContentAlignment checkAlign = ContentAlignment.MiddleRight;
                     try
                     {
                         // Only the exact lowercase "left" gives MiddleLeft. "Left", "right" or a
@@ -627,14 +627,14 @@ namespace UIBuilder.Internal
                         string alignment = widgetNode.SelectSingleNode("alignment").InnerText;
                         if (alignment.Equals("left"))
                         {
-                            textAlign = ContentAlignment.MiddleLeft;
+                            checkAlign = ContentAlignment.MiddleLeft;
                         }
                     }
                     catch
                     {}                   
 
                     // Crate the control
-                    checkBoxArray[i] = new CheckBox(text, new Point(left, top), new Size(width, height), taborder, tag, callback, enableCondition, ischecked, textAlign);                   
+                    checkBoxArray[i] = new CheckBox(text, new Point(left, top), new Size(width, height), taborder, tag, callback, enableCondition, ischecked, checkAlign);                   
                 }
 
                 return checkBoxArray;

@@ -4,13 +4,13 @@ using System.Drawing;
 namespace UIBuilder.Internal.Widget
 {
 	/// <summary>
-	/// Initial checked state and caption alignment. The parser only produces MiddleLeft or
+	/// Initial checked state and check box alignment. The parser only produces MiddleLeft or
 	/// MiddleRight.
 	/// </summary>
 	public class CheckBox : BaseWidget
 	{
         bool m_Checked;
-        ContentAlignment m_TextAlign;
+        ContentAlignment m_CheckAlign;
 
         public bool Checked
         {
@@ -19,14 +19,14 @@ namespace UIBuilder.Internal.Widget
 
         public ContentAlignment Alignment
         {
-            get {return m_TextAlign;}
+            get {return m_CheckAlign;}
         }
 
-        public CheckBox(string text, Point location, Size size, int tabOrder, object tag, bool callBack, EnableConditionClass enableCondition, bool isChecked, ContentAlignment textAlign) : 
+        public CheckBox(string text, Point location, Size size, int tabOrder, object tag, bool callBack, EnableConditionClass enableCondition, bool isChecked, ContentAlignment checkAlign) : 
             base(text, location, size, tabOrder, tag, callBack, enableCondition)
 		{
             m_Checked = isChecked;
-            m_TextAlign = textAlign;
+            m_CheckAlign = checkAlign;
 		}
 	}
 }

@@ -274,13 +274,13 @@ private Hashtable m_ControlToCondMap = new Hashtable();
 				if (m_CallbackListener != null && comboBoxes[i].Callback)
 				{
 					comboBox.Items.Clear();
-					int selectedValue = 0;
-					comboBox.Items.AddRange(m_CallbackListener.GetStringListItem(comboBoxes[i].Tag, ref selectedValue));
+					int selectedIndex = 0;
+					comboBox.Items.AddRange(m_CallbackListener.GetStringListItem(comboBoxes[i].Tag, ref selectedIndex));
 					// An index outside the callback's list throws here. It is ignored, leaving the
 					// box with no selection. This includes the default 0 when the list is empty.
 					try
 					{
-						comboBox.SelectedIndex = selectedValue;
+						comboBox.SelectedIndex = selectedIndex;
 					}
 					catch
 					{
